@@ -131,11 +131,11 @@ namespace CyreZo
 		private static  long binToInt(string strV )
 		{
 			
-			int rslt = 0  ;
+			long rslt = 0  ;
 			int curPos = 0  ; 
 			for (int index  = strV.Length - 1 ;index >= 0  ; index -- )
 			{
-				rslt += int.Parse(strV.Substring(index , 1)) * (int)Math.Pow(2 , curPos)  ; 
+				rslt += int.Parse(strV.Substring(index , 1)) * (long)Math.Pow(2 , curPos)  ; 
 				curPos ++  ; 
 			}
 			return rslt; 
