@@ -25,11 +25,11 @@ namespace CyreZo
 		}
 
 		/// <summary>
-		/// Not implemented
+		/// Removes the batch at the specified index from the collection.
 		/// </summary>
 		public void Remove(int index)
 		{
-			throw new ApplicationException("Not implemented.");
+			List.RemoveAt(index);
 		}
 
 		/// <summary>
