@@ -120,11 +120,11 @@ namespace CyreZo
 			byte[] bytData = new byte[0]; 
 			try
 			{
-				SHA1Managed objSam = new SHA1Managed (); 
+				SHA1Managed objSha1 = new SHA1Managed (); 
 				
 				//Convert string to byte     
 					
-				bytData = objSam.ComputeHash( strToByteArray( strSource) ); 
+				bytData = objSha1.ComputeHash( strToByteArray( strSource) ); 
 			} 
 			catch(Exception)
 			{
